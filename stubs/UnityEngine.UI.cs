@@ -1,0 +1,2 @@
+// Stand-in for UnityEngine.UI: imported, not used.
+namespace UnityEngine.UI;
