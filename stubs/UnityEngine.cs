@@ -40,6 +40,7 @@ public class Object
     {
         GameObject copy = new(original.gameObject.name + "(Clone)", original.transform.parent);
         copy.transform.position = original.transform.position;
+        // Past the Transform, always first: the copy has its own.
         foreach (Component component in original.gameObject.components.Skip(1))
         {
             Component clone = (Component)component.MemberwiseClone();
